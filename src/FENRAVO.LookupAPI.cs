@@ -32,12 +32,22 @@ Task<LookupMatch[]> LookupAsync(string term, CancellationToken ct);
 /// <returns>LookupMatch[]</returns>
 Task<LookupMatch[]> LookupAsync(string source, string target, string term, CancellationToken ct);
 }}
- namespace FENRAVO.LookupAPI { public class LookupAPIService : APIServiceBase {
+ namespace FENRAVO.LookupAPI { public class LookupAPIService : APIServiceBase, ILookupAPI {
 /// <summary>
 /// Create a new service instance.
 /// </summary>
 ///
 public LookupAPIService(ServerSettings serverSettings) : base (serverSettings) {}
+
+/// <summary>
+/// Fetches every supported language pair.
+/// </summary>
+public Task<Common.LanguagePair[]> GetSupportedLanguagesAsync() { return this.SupportedLanguagesAsync(); }
+
+/// <summary>
+/// Looks up one term from any source language into every target language.
+/// </summary>
+public Task<LookupMatch[]> LookupAsync(string term, CancellationToken ct) { return this.LookupAsync(null, null, term, ct); }
 
 
 /// <summary>

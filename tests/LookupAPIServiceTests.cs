@@ -56,4 +56,11 @@ public class LookupAPIServiceTests {
 	public async Task CancelledTokenThrows() {
 		await Assert.ThrowsAnyAsync<OperationCanceledException>(() => this.service.LookupAsync("en", "fr", "house", new CancellationToken(true)));
 	}
+
+	[Fact]
+	public async Task ILookupAPILooksUpATermInEveryPairAndListsAllPairs() {
+		ILookupAPI lookup = this.service;
+		Assert.Equal("maison Haus", string.Join(" ", (await lookup.LookupAsync("house", CancellationToken.None)).Select(match => match.Targets[0].Lemma)));
+		Assert.Equal("en-fr en-de fr-en", Pairs(await lookup.GetSupportedLanguagesAsync()));
+	}
 }
