@@ -88,9 +88,9 @@ return await TaskEx.Run(async () => {
 	    // The request is built as POST and then switched to GET, so the query string travels in
 	    // the URI and no body is sent; the leading "&" joins it to whatever GetRequestUri already
 	    // appended.
-	    var request = this.CreateRequestMessage("lookup", HttpMethod.Post, null, "&" + query);
+	    using var request = this.CreateRequestMessage("lookup", HttpMethod.Post, null, "&" + query);
 		request.Method = HttpMethod.Get;
-       	var response = await this.Client.SendAsync(request, ct).ConfigureAwait(false);
+       	using var response = await this.Client.SendAsync(request, ct).ConfigureAwait(false);
 		// SendAsync may complete even after the token is signalled, so cancellation is checked
 		// again before the body is read.
 		ct.ThrowIfCancellationRequested();
