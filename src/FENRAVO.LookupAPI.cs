@@ -107,8 +107,7 @@ return await TaskEx.Run(async () => {
 		else {
 			// Non-success responses are turned into an exception built from the error body, and it
 			// is thrown rather than returned so callers see service errors as failures.
-			var exc = await APIServiceBase.TryToExtractInfoFromErrorResponse(response).ConfigureAwait(false);
-			throw exc;
+			throw await APIServiceBase.TryToExtractInfoFromErrorResponse(response).ConfigureAwait(false);
 		}
 		} catch (OperationCanceledException) { throw ; } catch (Exception) { throw ; }
 }, ct);}
