@@ -84,7 +84,6 @@ return await TaskEx.Run(async () => {
 		query.Add("target", targetLang);
 		query.Add("input", term);
 
-		try {
 	    // The request is built as POST and then switched to GET, so the query string travels in
 	    // the URI and no body is sent; the leading "&" joins it to whatever GetRequestUri already
 	    // appended.
@@ -109,7 +108,6 @@ return await TaskEx.Run(async () => {
 			// is thrown rather than returned so callers see service errors as failures.
 			throw await APIServiceBase.TryToExtractInfoFromErrorResponse(response).ConfigureAwait(false);
 		}
-		} catch (OperationCanceledException) { throw ; } catch (Exception) { throw ; }
 }, ct);}
 }}
  namespace FENRAVO.LookupAPI {
